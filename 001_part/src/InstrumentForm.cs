@@ -108,9 +108,9 @@ public sealed class InstrumentForm : Form
 			Sep2.Visible = false;
 
 			// Trimmed first because IPAddress.Parse throws on surrounding whitespace.
-			InterfaceConnection.interfaceIPAddress = IPAddress.Parse(InstrumentSettings.interfaceIPAddress.Trim());
-			InterfaceConnection.interfacePortNumber = InstrumentSettings.interfacePortNumber;
-			InterfaceConnection.IP_EndPoint = new IPEndPoint(InterfaceConnection.interfaceIPAddress, InterfaceConnection.interfacePortNumber);
+			InstrumentConnection.address = IPAddress.Parse(InstrumentSettings.interfaceIPAddress.Trim());
+			InstrumentConnection.port = InstrumentSettings.interfacePortNumber;
+			InstrumentConnection.endPoint = new IPEndPoint(InstrumentConnection.address, InstrumentConnection.port);
 
 			if (InstrumentSettings.lockInstrument == true) // if panel is locked, disable right-click context menu
 			{
@@ -121,10 +121,10 @@ public sealed class InstrumentForm : Form
 		else
 		{
 			// Fewer arguments uses the shared panel ini and whatever interface address
-			// InterfaceConnection already holds.
+			// InstrumentConnection already holds.
 			ApplicationSettings.iniPathInstrument = ApplicationSettings.dataFilePath + @"\InstrumentPanelArray.ini";
 
-			InterfaceConnection.IP_EndPoint = new IPEndPoint(InterfaceConnection.interfaceIPAddress, InterfaceConnection.interfacePortNumber);
+			InstrumentConnection.endPoint = new IPEndPoint(InstrumentConnection.address, InstrumentConnection.port);
 		}
 
 		if (InstrumentSettings.instrumentLicensed == false)
