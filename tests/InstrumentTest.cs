@@ -95,7 +95,7 @@ public abstract class InstrumentTest : IDisposable
     /// <summary>Starts the program as a launcher does: twelve arguments, blocks in this test's folder.</summary>
     protected Process Launch(string exe, string panelName)
     {
-        ProcessStartInfo start = new ProcessStartInfo("mono", Path.Combine(AppDomain.CurrentDomain.BaseDirectory, exe) + " " + panelName + " 1 127.0.0.1 " + InstrumentConnection.port + " false true D false 50 - -") { UseShellExecute = false, WorkingDirectory = folder };
+        ProcessStartInfo start = new ProcessStartInfo("mono", Path.Combine(AppDomain.CurrentDomain.BaseDirectory, exe) + " " + panelName + " 1 127.0.0.1 " + ((IPEndPoint)udp.Client.LocalEndPoint).Port + " false true D false 50 - -") { UseShellExecute = false, WorkingDirectory = folder };
         start.EnvironmentVariables["MONO_IOMAP"] = "all";
         return Process.Start(start);
     }

@@ -99,8 +99,8 @@ namespace PerpetuumSoft.Instrumentation.Windows.Forms
             if (e.Button != MouseButtons.Left || slider == null || !slider.Shown)
                 return;
             RectangleF bounds = slider.Bounds;
-            double x = e.X / zoomScale;
-            if (bounds.Contains((float)x, (float)(e.Y / zoomScale)))
+            double x = e.X / zoomScale, y = e.Y / zoomScale;
+            if (x >= bounds.Left && x <= bounds.Right && y >= bounds.Top && y <= bounds.Bottom)
                 Value = Minimum + (x - bounds.Left) / bounds.Width * (Maximum - Minimum);
         }
 
