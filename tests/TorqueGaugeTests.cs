@@ -39,6 +39,7 @@ public class TorqueGaugeTests : InstrumentTest
     {
         ButtonData.data.ButtonPressed = button;
         ButtonData.write();
+        ButtonData.data.ButtonPressed = ""; // the press is in the shared block only, as the interface leaves it
         Tick("tmr");
     }
 

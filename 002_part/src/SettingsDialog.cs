@@ -49,7 +49,7 @@ public sealed class SettingsDialog : Form
         // maxScaleUpDown
         // 
         this.maxScaleUpDown.DecimalPlaces = 1;
-        this.maxScaleUpDown.Location = new Point(128, 12);
+        this.maxScaleUpDown.Location = new Point(168, 12);
         this.maxScaleUpDown.Maximum = 1000;
         this.maxScaleUpDown.Name = "maxScaleUpDown";
         this.maxScaleUpDown.Size = new Size(80, 20);
@@ -58,12 +58,12 @@ public sealed class SettingsDialog : Form
         // 
         this.modeCheckBox.Location = new Point(12, 42);
         this.modeCheckBox.Name = "modeCheckBox";
-        this.modeCheckBox.Size = new Size(196, 20);
+        this.modeCheckBox.Size = new Size(236, 20);
         this.modeCheckBox.Text = "Powered regardless of batteries";
         // 
         // okButton
         // 
-        this.okButton.Location = new Point(52, 74);
+        this.okButton.Location = new Point(92, 74);
         this.okButton.Name = "okButton";
         this.okButton.Size = new Size(75, 23);
         this.okButton.Text = "OK";
@@ -72,7 +72,7 @@ public sealed class SettingsDialog : Form
         // cancelButton
         // 
         this.cancelButton.DialogResult = DialogResult.Cancel;
-        this.cancelButton.Location = new Point(133, 74);
+        this.cancelButton.Location = new Point(173, 74);
         this.cancelButton.Name = "cancelButton";
         this.cancelButton.Size = new Size(75, 23);
         this.cancelButton.Text = "Cancel";
@@ -81,7 +81,7 @@ public sealed class SettingsDialog : Form
         // 
         this.AcceptButton = this.okButton;
         this.CancelButton = this.cancelButton;
-        this.ClientSize = new Size(220, 109);
+        this.ClientSize = new Size(260, 109);
         this.Controls.Add(this.maxScaleLabel);
         this.Controls.Add(this.maxScaleUpDown);
         this.Controls.Add(this.modeCheckBox);
