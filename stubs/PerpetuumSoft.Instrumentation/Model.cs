@@ -12,9 +12,9 @@ namespace PerpetuumSoft.Instrumentation.Model
         private bool visible = true;
 
         public string Name { get; set; }
-        public string Text { get; set; }
+        internal string Text { get; set; }
         public RectangleF Bounds { get; set; }
-        public Group Group { get; set; }
+        internal Group Group { get; set; }
         internal Instrument Owner { get; set; }
 
         public bool Visible
@@ -24,7 +24,7 @@ namespace PerpetuumSoft.Instrumentation.Model
         }
 
         /// <summary>Visible itself and through every group it belongs to.</summary>
-        public bool Shown
+        internal bool Shown
         {
             get { return visible && (Group == null || Group.Shown); }
         }
@@ -35,7 +35,7 @@ namespace PerpetuumSoft.Instrumentation.Model
                 Owner.Recalculate();
         }
 
-        public virtual bool Contains(PointF p)
+        internal virtual bool Contains(PointF p)
         {
             return Bounds.Contains(p);
         }
@@ -43,7 +43,7 @@ namespace PerpetuumSoft.Instrumentation.Model
 
     public class Group : Element
     {
-        public override bool Contains(PointF p)
+        internal override bool Contains(PointF p)
         {
             return false;
         }
@@ -85,7 +85,7 @@ namespace PerpetuumSoft.Instrumentation.Model
             set { radius = value; Changed(); }
         }
 
-        public override bool Contains(PointF p)
+        internal override bool Contains(PointF p)
         {
             float dx = p.X - (Bounds.X + Bounds.Width / 2), dy = p.Y - (Bounds.Y + Bounds.Height / 2);
             return dx * dx + dy * dy <= radius * radius;
@@ -95,9 +95,9 @@ namespace PerpetuumSoft.Instrumentation.Model
     public class Instrument : Element
     {
         /// <summary>Drawing order: later elements lie on top.</summary>
-        public readonly List<Element> Elements = new List<Element>();
+        internal readonly List<Element> Elements = new List<Element>();
 
-        public event EventHandler Recalculated;
+        internal event EventHandler Recalculated;
 
         public Element GetObject(string name)
         {
@@ -114,7 +114,7 @@ namespace PerpetuumSoft.Instrumentation.Model
         /// One element a line: type;name;x,y,width,height;group;text;radius (Joint only). The type
         /// is Group, Label, Scale, Slider, Joint or Element; a group must stand above its members.
         /// </summary>
-        public static Instrument Parse(string stream)
+        internal static Instrument Parse(string stream)
         {
             Instrument instrument = new Instrument { Name = "Instrument" };
             foreach (string line in (stream ?? "").Split('\n'))
