@@ -10,7 +10,6 @@ namespace PerpetuumSoft.Instrumentation.Windows.Forms
     public class IndicatorWidget : UserControl
     {
         private Instrument instrument = new Instrument();
-        private string instrumentationStream;
         private double zoomScale = 1;
         private double value;
 
@@ -39,10 +38,8 @@ namespace PerpetuumSoft.Instrumentation.Windows.Forms
         /// <summary>The element lines that Instrument.Parse reads.</summary>
         public string InstrumentationStream
         {
-            get { return instrumentationStream; }
             set
             {
-                instrumentationStream = value;
                 instrument = Instrument.Parse(value);
                 instrument.Recalculated += delegate { Invalidate(); };
                 Invalidate();
