@@ -220,7 +220,7 @@ public sealed class InstrumentForm : Form
 			if (IniFiles.ReadInstrumentIni("formScaleLocation", "lockFlag") != null)
 				lockFlag = bool.Parse(IniFiles.ReadInstrumentIni("formScaleLocation", "lockFlag")) || InstrumentSettings.lockInstrument;
 			else
-				lockFlag = false;
+				lockFlag = InstrumentSettings.lockInstrument;
 			msMenuLockWindow.Checked = lockFlag;
 			if (IniFiles.ReadInstrumentIni("formScale", "scaleVal") != null)
 				scaleVal = double.Parse(IniFiles.ReadInstrumentIni("formScale", "scaleVal"));
@@ -292,9 +292,9 @@ public sealed class InstrumentForm : Form
 		{
 			bezelGroup.Visible = InstrumentSettings.showBezel;
 			if (bezelGroup.Visible == true)
-				msMenuShowBezel.Text = "Show Bezel";
-			else
 				msMenuShowBezel.Text = "Hide Bezel";
+			else
+				msMenuShowBezel.Text = "Show Bezel";
 
 			msMenuShowBezel.Checked = false;
 		}
@@ -428,9 +428,9 @@ public sealed class InstrumentForm : Form
 		// after which setShowBezel uses InstrumentSettings.showBezel whenever no stored value is
 		// read back.
 		if (msMenuShowBezel.Checked && msMenuShowBezel.Text == "Show Bezel")
-			IniFiles.WriteInstrumentIni("showBezel", "ShowBezel", "" + false);
-		else if (msMenuShowBezel.Checked && msMenuShowBezel.Text == "Hide Bezel")
 			IniFiles.WriteInstrumentIni("showBezel", "ShowBezel", "" + true);
+		else if (msMenuShowBezel.Checked && msMenuShowBezel.Text == "Hide Bezel")
+			IniFiles.WriteInstrumentIni("showBezel", "ShowBezel", "" + false);
 		else
 			IniFiles.WriteInstrumentIni("showBezel", null, null);
 

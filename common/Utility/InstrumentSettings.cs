@@ -50,7 +50,7 @@ namespace Utility
         public const string NEGATIVE = "NEGATIVE";
         public const string POSITIVE = "POSITIVE";
 
-        /// <summary>The bug buttons that setHdgBug acts on.</summary>
+        /// <summary>What setHdgBug sends the interface for the bug buttons on the A320.</summary>
         public const string GREEN_NIGHT = "Left";
         public const string GREY_NIGHT = "Right";
     }
