@@ -48,19 +48,19 @@ public sealed class InstrumentForm : Form
 	/// <summary>
 	/// Exclusive upper bound of the same range, paired with the matching array above.
 	/// </summary>
-	private double[] ft = { 2, 2 };
-	private double[] hsy = { 2, 2 };
-	private double[] es = { 2, 2 };
-	private double[] env = { 2, 2 };
-	private double[] flu = { 2, 2 };
-	private double[] frd = { 2, 2 };
-	private double[] coymw = { 2, 2 };
-	private double[] trs = { 2, 2 };
-	private double[] armm = { 2, 2 };
-	private double[] eng = { 2, 2 };
-	private double[] oil = { 2, 2 };
-	private double[] inlt = { 2, 2 };
-	private double[] rdr = { 2, 2 };
+	private double[] FltCtrlRangeEnd = { 2, 2 };
+	private double[] HydSysRangeEnd = { 2, 2 };
+	private double[] ElecSysRangeEnd = { 2, 2 };
+	private double[] EnvSysRangeEnd = { 2, 2 };
+	private double[] FuelRangeEnd = { 2, 2 };
+	private double[] FireRangeEnd = { 2, 2 };
+	private double[] CommYawRangeEnd = { 2, 2 };
+	private double[] TransmissionRangeEnd = { 2, 2 };
+	private double[] ARMMrgtRangeEnd = { 2, 2 };
+	private double[] EngOilRangeEnd = { 2, 2 };
+	private double[] XmsnOilRangeEnd = { 2, 2 };
+	private double[] EngInltRangeEnd = { 2, 2 };
+	private double[] RADARRangeEnd = { 2, 2 };
 	private bool batPowerOn = false;
 	private bool lightsOn = false;
 
@@ -76,7 +76,7 @@ public sealed class InstrumentForm : Form
 	private ToolStripMenuItem msMenuLockWindow;
 	private ToolStripMenuItem msMenuShowBezel;
 	private ToolStripSeparator Sep1;
-	private ToolStripMenuItem toolStripMenuItem3;
+	private ToolStripMenuItem msMenuResetSize;
 	private ToolStripSeparator Sep2;
 	private ToolStripMenuItem tsmCloseWindow;
 	private Timer timer3;
@@ -441,19 +441,19 @@ public sealed class InstrumentForm : Form
 	/// Only the scale is reset; the location stays put, and nothing is stored until the next
 	/// writeIni.
 	/// </summary>
-	private void appResetSizeAndLocation(object sender, System.EventArgs e)
+	private void resetSize(object sender, System.EventArgs e)
 	{
 		scaleVal = 1;
 		changeSize(scaleVal);
 	}
 
-	private void pfdClose(object sender, System.EventArgs e)
+	private void closeWindow(object sender, System.EventArgs e)
 	{
 		Close();
 	}
 
 	/// <summary>
-	/// A lamp label is hidden only when Value is in [Range[0], upper[0]), that is 1 &lt;= Value
+	/// A lamp label is hidden only when Value is in [Range[0], RangeEnd[0]), that is 1 &lt;= Value
 	/// &lt; 2, and battery power is on; any other value, or no battery power, shows it. Only index
 	/// 0 of each array is read.
 	/// </summary>
@@ -461,7 +461,7 @@ public sealed class InstrumentForm : Form
 	{
 		if (channel == 1)
 		{
-			if (Value >= FltCtrlRange[0] && Value < ft[0] && batPowerOn == true)
+			if (Value >= FltCtrlRange[0] && Value < FltCtrlRangeEnd[0] && batPowerOn == true)
 				FltCtrlLgt.Visible = false;
 			else
 				FltCtrlLgt.Visible = true;
@@ -469,7 +469,7 @@ public sealed class InstrumentForm : Form
 
 		if (channel == 2)
 		{
-			if (Value >= HydSysRange[0] && Value < hsy[0] && batPowerOn == true)
+			if (Value >= HydSysRange[0] && Value < HydSysRangeEnd[0] && batPowerOn == true)
 				HydSysLgt.Visible = false;
 			else
 				HydSysLgt.Visible = true;
@@ -477,7 +477,7 @@ public sealed class InstrumentForm : Form
 
 		if (channel == 3)
 		{
-			if (Value >= ElecSysRange[0] && Value < es[0] && batPowerOn == true)
+			if (Value >= ElecSysRange[0] && Value < ElecSysRangeEnd[0] && batPowerOn == true)
 				ElecSysLgt.Visible = false;
 			else
 				ElecSysLgt.Visible = true;
@@ -485,7 +485,7 @@ public sealed class InstrumentForm : Form
 
 		if (channel == 4)
 		{
-			if (Value >= EnvSysRange[0] && Value < env[0] && batPowerOn == true)
+			if (Value >= EnvSysRange[0] && Value < EnvSysRangeEnd[0] && batPowerOn == true)
 				EnvSysLgt.Visible = false;
 			else
 				EnvSysLgt.Visible = true;
@@ -494,7 +494,7 @@ public sealed class InstrumentForm : Form
 		if (channel == 5)
 		{
 
-			if (Value >= FuelRange[0] && Value < flu[0] && batPowerOn == true)
+			if (Value >= FuelRange[0] && Value < FuelRangeEnd[0] && batPowerOn == true)
 				FuelLgt.Visible = false;
 			else
 				FuelLgt.Visible = true;
@@ -502,7 +502,7 @@ public sealed class InstrumentForm : Form
 
 		if (channel == 6)
 		{
-			if (Value >= FireRange[0] && Value < frd[0] && batPowerOn == true)
+			if (Value >= FireRange[0] && Value < FireRangeEnd[0] && batPowerOn == true)
 				FireLgt.Visible = false;
 			else
 				FireLgt.Visible = true;
@@ -510,14 +510,14 @@ public sealed class InstrumentForm : Form
 
 		if (channel == 7)
 		{
-			if (Value >= CommYawRange[0] && Value < coymw[0] && batPowerOn == true)
+			if (Value >= CommYawRange[0] && Value < CommYawRangeEnd[0] && batPowerOn == true)
 				CommYawLgt.Visible = false;
 			else
 				CommYawLgt.Visible = true;
 		}
 		if (channel == 8)
 		{
-			if (Value >= TransmissionRange[0] && Value < trs[0] && batPowerOn == true)
+			if (Value >= TransmissionRange[0] && Value < TransmissionRangeEnd[0] && batPowerOn == true)
 				TransmissionLgt.Visible = false;
 			else
 				TransmissionLgt.Visible = true;
@@ -525,7 +525,7 @@ public sealed class InstrumentForm : Form
 
 		if (channel == 9)
 		{
-			if (Value >= ARMMrgtRange[0] && Value < armm[0] && batPowerOn == true)
+			if (Value >= ARMMrgtRange[0] && Value < ARMMrgtRangeEnd[0] && batPowerOn == true)
 				ARMMrgtLgt.Visible = false;
 			else
 				ARMMrgtLgt.Visible = true;
@@ -533,7 +533,7 @@ public sealed class InstrumentForm : Form
 
 		if (channel == 10)
 		{
-			if (Value >= EngOilRange[0] && Value < eng[0] && batPowerOn == true)
+			if (Value >= EngOilRange[0] && Value < EngOilRangeEnd[0] && batPowerOn == true)
 				EngOilLgt.Visible = false;
 			else
 				EngOilLgt.Visible = true;
@@ -541,7 +541,7 @@ public sealed class InstrumentForm : Form
 
 		if (channel == 11)
 		{
-			if (Value >= XmsnOilRange[0] && Value < oil[0] && batPowerOn == true)
+			if (Value >= XmsnOilRange[0] && Value < XmsnOilRangeEnd[0] && batPowerOn == true)
 				XmsnOilLgt.Visible = false;
 			else
 				XmsnOilLgt.Visible = true;
@@ -549,14 +549,14 @@ public sealed class InstrumentForm : Form
 
 		if (channel == 12)
 		{
-			if (Value >= EngInltRange[0] && Value < inlt[0] && batPowerOn == true)
+			if (Value >= EngInltRange[0] && Value < EngInltRangeEnd[0] && batPowerOn == true)
 				EngInltLgt.Visible = false;
 			else
 				EngInltLgt.Visible = true;
 		}
 		if (channel == 13)
 		{
-			if (Value >= RADARRange[0] && Value < rdr[0] && batPowerOn == true)
+			if (Value >= RADARRange[0] && Value < RADARRangeEnd[0] && batPowerOn == true)
 				RADARLgt.Visible = false;
 			else
 				RADARLgt.Visible = true;
@@ -629,14 +629,14 @@ public sealed class InstrumentForm : Form
 	private void msMenuLockWindow_CheckedChanged(object sender, EventArgs e)
 	{
 		// Reset Size is disabled while the window is locked.
-		toolStripMenuItem3.Enabled = !msMenuLockWindow.Checked;
+		msMenuResetSize.Enabled = !msMenuLockWindow.Checked;
 	}
 	
 
 	private void mouseMoveHandler(object sender, MouseEventArgs e)
 	{
-		PerpetuumSoft.Instrumentation.Model.Element itemToHTCN = instr.GetElementAt(e.X, e.Y);
-		if (String.Compare(itemToHTCN.Name, "Form1.a") == 0)
+		PerpetuumSoft.Instrumentation.Model.Element itemUnderMouse = instr.GetElementAt(e.X, e.Y);
+		if (String.Compare(itemUnderMouse.Name, "Form1.a") == 0)
 		{
 			Cursor.Current = Cursors.Hand;
 		}
@@ -680,7 +680,7 @@ public sealed class InstrumentForm : Form
 		msMenuLockWindow = new ToolStripMenuItem();
 		msMenuShowBezel = new ToolStripMenuItem();
 		Sep1 = new ToolStripSeparator();
-		toolStripMenuItem3 = new ToolStripMenuItem();
+		msMenuResetSize = new ToolStripMenuItem();
 		Sep2 = new ToolStripSeparator();
 		tsmCloseWindow = new ToolStripMenuItem();
 		timer1 = new Timer(components);
@@ -705,7 +705,7 @@ public sealed class InstrumentForm : Form
 		instr.MouseUp += mouseReleasedHandler;
 
 		contextMenuStrip1.Font = new Font(StringLookup.bq(-327973318), 9f);
-		contextMenuStrip1.Items.AddRange(new ToolStripItem[] { msMenuLockWindow, msMenuShowBezel, Sep1, toolStripMenuItem3, Sep2, tsmCloseWindow });
+		contextMenuStrip1.Items.AddRange(new ToolStripItem[] { msMenuLockWindow, msMenuShowBezel, Sep1, msMenuResetSize, Sep2, tsmCloseWindow });
 		contextMenuStrip1.Name = StringLookup.bq(-327973301);
 		contextMenuStrip1.Size = new Size(186, 104);
 
@@ -729,11 +729,11 @@ public sealed class InstrumentForm : Form
 		Sep1.Name = StringLookup.bq(-327973079);
 		Sep1.Size = new Size(182, 6);
 
-		toolStripMenuItem3.Image = (Image)resources.GetObject(StringLookup.bq(-327973049));
-		toolStripMenuItem3.Name = StringLookup.bq(-327973027);
-		toolStripMenuItem3.Size = new Size(185, 22);
-		toolStripMenuItem3.Text = StringLookup.bq(-327973007);
-		toolStripMenuItem3.Click += appResetSizeAndLocation;
+		msMenuResetSize.Image = (Image)resources.GetObject(StringLookup.bq(-327973049));
+		msMenuResetSize.Name = StringLookup.bq(-327973027);
+		msMenuResetSize.Size = new Size(185, 22);
+		msMenuResetSize.Text = StringLookup.bq(-327973007);
+		msMenuResetSize.Click += resetSize;
 
 		Sep2.Name = StringLookup.bq(-327974784);
 		Sep2.Size = new Size(182, 6);
@@ -743,7 +743,7 @@ public sealed class InstrumentForm : Form
 		tsmCloseWindow.Size = new Size(185, 22);
 		tsmCloseWindow.Text = StringLookup.bq(-327974713);
 		tsmCloseWindow.ToolTipText = StringLookup.bq(-327974708);
-		tsmCloseWindow.Click += pfdClose;
+		tsmCloseWindow.Click += closeWindow;
 
 		timer1.Tick += timer1_Tick;
 
