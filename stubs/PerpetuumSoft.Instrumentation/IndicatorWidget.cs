@@ -25,11 +25,6 @@ namespace PerpetuumSoft.Instrumentation.Windows.Forms
             get { return instrument; }
         }
 
-        public ContainerControl ContainerControl
-        {
-            get { return this; }
-        }
-
         public bool HideFocusRectangle { get; set; }
         public double Minimum { get; set; }
         public double Maximum { get; set; }
